@@ -36,7 +36,7 @@ namespace CalculateIt
 		public override void OnViewCreated(View p0, Bundle p1)
 		{
 			base.OnViewCreated(p0, p1);
-			Button btnExit = (Button)p0.FindViewById(Resource.Id.btnExit);
+			Button btnExit = (Button)p0.FindViewById(Resource.Id.btnAboutOk);
 			btnExit.Click += (object o, EventArgs e) =>
 			{ this.Dialog.Dismiss(); };
 		}

@@ -62,7 +62,7 @@ namespace CalculateIt
 					Col1Width = col1 - (2 * ColLeftRight);
 					Col2Width = (DisplayWidth - col1) - (2 * ColLeftRight);
 					RequestedOrientation = Android.Content.PM.ScreenOrientation.Landscape;
-					SetContentView (Resource.Layout.ActCalculator2);
+					SetContentView (Resource.Layout.Calculator);
 				}
 				else
 				{
@@ -72,18 +72,18 @@ namespace CalculateIt
 					Col3Width = WindowManager.DefaultDisplay.Width;
 					CalcWidth = Col3Width;
 					RequestedOrientation = Android.Content.PM.ScreenOrientation.Portrait;
-					SetContentView (Resource.Layout.ActCalculator2);
+					SetContentView (Resource.Layout.Calculator);
 				}
 			}
 			catch(System.Exception e)
 			{
 				string emsg = e.Message;
 			}
-			txt_Buffer = FindViewById<EditText>(Resource.Id.buffer);
-			txt_formula = FindViewById<EditText>(Resource.Id.formula);
-			txt_Memory = FindViewById<TextView>(Resource.Id.memory);
-			txt_Error= FindViewById<TextView>(Resource.Id.error);
-			tab_Buttons = FindViewById<TableLayout>(Resource.Id.tab_buttons);
+			txt_Buffer = FindViewById<EditText>(Resource.Id.txtBuffer);
+			txt_formula = FindViewById<EditText>(Resource.Id.txtFormula);
+			txt_Memory = FindViewById<TextView>(Resource.Id.txtMemory);
+			txt_Error= FindViewById<TextView>(Resource.Id.txtError);
+			tab_Buttons = FindViewById<TableLayout>(Resource.Id.tabButtons);
 
 			m_eval = new EquationEvaluator.Evaluator ();
 			m_ElementStack = new Stack<Element> ();
@@ -91,7 +91,7 @@ namespace CalculateIt
 			m_Memory = 0.0;
 			m_MemSet = false;
 			// Restore saved string values.
-			m_keyFeedback = FormulaPrefs.ValidInt (prefs.GetString (Resources.GetString (Resource.String.pref_key_feedback), "0"), 0);
+			m_keyFeedback = FormulaPrefs.ValidInt (prefs.GetString (Resources.GetString (Resource.String.Prefs_KeyFeedback), "0"), 0);
 			ClearAll ();
 			UpdateBoxes ();
 		}
@@ -100,8 +100,8 @@ namespace CalculateIt
 		{
 			base.OnResume ();
 			// Main tab buttons
-			tabbtnCalculator = FindViewById<ToggleButton> (Resource.Id.tab_Calc); 
-			tabbtnFormualas = FindViewById<ToggleButton> (Resource.Id.tab_Formulas); 
+			tabbtnCalculator = FindViewById<ToggleButton> (Resource.Id.tabbtnCalc); 
+			tabbtnFormualas = FindViewById<ToggleButton> (Resource.Id.tabbtnForm); 
 			tabbtnCalculator.Checked = true;
 			tabbtnFormualas.Checked = false;
 
@@ -111,7 +111,7 @@ namespace CalculateIt
 			SysVibrator = (Vibrator)GetSystemService (VibratorService);
 			SysAudio = (AudioManager)GetSystemService (AudioService);
 			ISharedPreferences prefs = PreferenceManager.GetDefaultSharedPreferences (this);
-			m_keyFeedback = FormulaPrefs.ValidInt (prefs.GetString (Resources.GetString (Resource.String.pref_key_feedback), "0"), 0);
+			m_keyFeedback = FormulaPrefs.ValidInt (prefs.GetString (Resources.GetString (Resource.String.Prefs_KeyFeedback), "0"), 0);
 			DisplayButtons ();
 		}
 
@@ -120,7 +120,7 @@ namespace CalculateIt
 			ToggleButton btn = sender as ToggleButton;
 			btn.Checked = true;
 			ISharedPreferences prefs = PreferenceManager.GetDefaultSharedPreferences(this);
-			string mainForm = prefs.GetString (Resources.GetString (Resource.String.pref_key_form), "FormSel");
+			string mainForm = prefs.GetString (Resources.GetString (Resource.String.Prefs_LastFormulaView), "FormSel");
 			Intent intent = new Intent();
 			if(mainForm == "FormCalc")
 			{
@@ -142,13 +142,13 @@ namespace CalculateIt
 		public override bool OnCreateOptionsMenu (Android.Views.IMenu menu)
 		{
 			// Add menu items in the order the submenus are to appear - important to read order as str filled in.
-			Android.Views.IMenuItem item = menu.Add(0, 1, 1 , Resource.String.About);
+			Android.Views.IMenuItem item = menu.Add(0, 1, 1 , Resource.String.Txt_About);
 			item.SetIcon (Android.Resource.Drawable.IcMenuMyplaces);
-			item = menu.Add(0, 2, 2, Resource.String.Preferences);
+			item = menu.Add(0, 2, 2, Resource.String.Txt_Preferences);
 			item.SetIcon(Android.Resource.Drawable.IcMenuPreferences);
-			item = menu.Add(0, 3, 3, Resource.String.Terms_of_Service);
+			item = menu.Add(0, 3, 3, Resource.String.Txt_TermsOfService);
 			item.SetIcon (Android.Resource.Drawable.IcMenuMyplaces);
-			item = menu.Add(0, 4, 4, Resource.String.Privacy_Policy);
+			item = menu.Add(0, 4, 4, Resource.String.Txt_PrivacyPolicy);
 			item.SetIcon (Android.Resource.Drawable.IcMenuMyplaces);
 			return true;
 		}
@@ -278,7 +278,7 @@ namespace CalculateIt
 			btn.TextSize = textSize;
 			btn.SetTypeface(Typeface.SansSerif, TypefaceStyle.Bold);
 			btn.SetTextColor (textColor);
-			btn.SetBackgroundResource (Resource.Drawable.looksgood);
+			btn.SetBackgroundResource (Resource.Drawable.CustomButton1);
 			TableRow.LayoutParams btnparms = new TableRow.LayoutParams(1, height);
 			btnparms.Weight = 1;
 			btnparms.TopMargin = -1;

@@ -17,7 +17,7 @@ using Android.Graphics;
 
 namespace CalculateIt
 {
-    [Activity (Label = "Calculate It!")]
+    [Activity (Label = "Calculate It!", MainLauncher = true)]
     public class ActivityMain : FragmentActivity
     {
         const string CAT_NAME    = "NAME";
@@ -54,20 +54,20 @@ namespace CalculateIt
                     int tabletCol1Width = 740;
                     int buffer = 6;
                     
-                    prefEdit.PutBoolean(Resources.GetString(Resource.String.PrefIsTablet), true);
+                    prefEdit.PutBoolean(Resources.GetString(Resource.String.Prefs_IsTablet), true);
                     DisplayWidth = WindowManager.DefaultDisplay.Width;
                     Col1Width = tabletCol1Width - (buffer * 2);
                     Col2Width = DisplayWidth - tabletCol1Width - (buffer * 2);
                     RequestedOrientation = ScreenOrientation.Landscape;
-                    SetContentView (Resource.Layout.activity_main);
+                    SetContentView (Resource.Layout.Main);
                 }
                 else
                 {
-                    prefEdit.PutBoolean(Resources.GetString(Resource.String.PrefIsTablet), false);
+                    prefEdit.PutBoolean(Resources.GetString(Resource.String.Prefs_IsTablet), false);
                     Col1Width = WindowManager.DefaultDisplay.Width;
                     Col2Width = WindowManager.DefaultDisplay.Width;
                     RequestedOrientation = ScreenOrientation.Portrait;
-                    SetContentView (Resource.Layout.activity_main);
+                    SetContentView (Resource.Layout.Main);
                 }
             }
             catch(Exception ex)
@@ -78,7 +78,7 @@ namespace CalculateIt
             
             SysVibrator = (Vibrator)GetSystemService(Android.Content.Context.VibratorService);
             SysAudio = (AudioManager)GetSystemService(Context.AudioService);
-            m_keyFeedback = FormulaPrefs.ValidInt(preferences.GetString(Resources.GetString(Resource.String.PrefKeyFeedback), "0"), 0);
+            m_keyFeedback = FormulaPrefs.ValidInt(preferences.GetString(Resources.GetString(Resource.String.Prefs_KeyFeedback), "0"), 0);
 			
             if (!DataBaseHelper.CheckDataBase(this.ApplicationContext))
             {
@@ -90,14 +90,14 @@ namespace CalculateIt
         {
             base.OnResume();
 
-            SetTitle(Resource.String.app_name);
+            SetTitle(Resource.String.ApplicationName);
             InitializeUI();
             SysVibrator = (Vibrator)GetSystemService(Android.Content.Context.VibratorService);
             SysAudio = (AudioManager)GetSystemService(Context.AudioService);
             ISharedPreferences preferences = PreferenceManager.GetDefaultSharedPreferences(this);
-            m_keyFeedback = FormulaPrefs.ValidInt(preferences.GetString(Resources.GetString(Resource.String.PrefKeyFeedback), "0"), 0);
+            m_keyFeedback = FormulaPrefs.ValidInt(preferences.GetString(Resources.GetString(Resource.String.Prefs_KeyFeedback), "0"), 0);
 
-            adView = FindViewById(Resource.Id.AdView);
+            adView = FindViewById(Resource.Id.adView);
             AdMobHelper.LoadAd(adView);
         }
         
@@ -106,7 +106,7 @@ namespace CalculateIt
             base.OnPause();
             ISharedPreferences preferences = PreferenceManager.GetDefaultSharedPreferences(this);
             ISharedPreferencesEditor prefEdit = preferences.Edit();
-            prefEdit.PutString(Resources.GetString(Resource.String.PrefCurrentTab), "FormSel");
+            prefEdit.PutString(Resources.GetString(Resource.String.Prefs_LastFormulaView), "FormSel");
             prefEdit.Commit();
         }
 
@@ -117,8 +117,8 @@ namespace CalculateIt
                 IList<IDictionary<string, object>> catGroupData = new JavaList<IDictionary<string, object>>();
                 IList<IList<IDictionary<string, object>>> catChildData = new JavaList<IList<IDictionary<string, object>>>();
 
-                tabbtnCalculator = FindViewById<ToggleButton>(Resource.Id.tabbtnCalculator);
-                tabbtnFormualas = FindViewById<ToggleButton>(Resource.Id.tabbtnFormualas);
+                tabbtnCalculator = FindViewById<ToggleButton>(Resource.Id.tabbtnCalc);
+                tabbtnFormualas = FindViewById<ToggleButton>(Resource.Id.tabbtnForm);
 
                 tabbtnCalculator.Checked = false;
                 tabbtnFormualas.Checked = true;
@@ -161,12 +161,12 @@ namespace CalculateIt
                     catChildData.Add(catChild);
                 }
 
-                catListAdapter = new MyViewAdapter(this, catGroupData, Resource.Layout.catlist_item, new string[] { CAT_NAME, CAT_ID }, new int[] { Resource.Id.catText, Resource.Id.catId }, catChildData, Resource.Layout.catchild_item, new string[] { CAT_NAME, CAT_ID }, new int[] { Resource.Id.ccatText, Resource.Id.ccatId });
+                catListAdapter = new MyViewAdapter(this, catGroupData, Resource.Layout.PrimaryCat, new string[] { CAT_NAME, CAT_ID }, new int[] { Resource.Id.TextPrimaryCat, Resource.Id.TextPrimaryCatId }, catChildData, Resource.Layout.SecondaryCat, new string[] { CAT_NAME, CAT_ID }, new int[] { Resource.Id.TextSecondCat, Resource.Id.TextSecondCatId });
 
-                catList = FindViewById<ExpandableListView>(Resource.Id.catList);
+                catList = FindViewById<ExpandableListView>(Resource.Id.CategoryList);
                 catList.SetAdapter(catListAdapter);
-                catList.SetChildIndicator(Resources.GetDrawable(Resource.Drawable.list_selector_background));
-                catList.SetGroupIndicator(Resources.GetDrawable(Resource.Drawable.list_selector_background));
+                catList.SetChildIndicator(Resources.GetDrawable(Resource.Drawable.transparent));
+                catList.SetGroupIndicator(Resources.GetDrawable(Resource.Drawable.transparent));
 
                 catList.ChoiceMode = ChoiceMode.Single;
                 catList.CacheColorHint = Android.Graphics.Color.Transparent;
@@ -176,13 +176,13 @@ namespace CalculateIt
                 catList.GroupCollapse += new EventHandler<Android.Widget.ExpandableListView.GroupCollapseEventArgs>(catList_GroupCollapse);
                 
 
-                wordListView = FindViewById<ListView>(Resource.Id.wordList);
+                wordListView = FindViewById<ListView>(Resource.Id.wordListView);
                 wordListView.CacheColorHint = Resources.GetColor(Resource.Color.GridView);
                 wordListView.ItemClick += new EventHandler<AdapterView.ItemClickEventArgs>(wordListView_ItemClick);
             }
             catch (Exception)
             {
-                throw new ApplicationException(Resources.GetString(Resource.String.msg_app_areas));
+                throw new ApplicationException(Resources.GetString(Resource.String.Txt_UIInitFail));
             }
         }
 
@@ -209,10 +209,10 @@ namespace CalculateIt
             if (newView == null)
                 return;
 
-            ImageView cIcon = newView.FindViewById<ImageView>(Resource.Id.ImgGroupIcon);
+            ImageView cIcon = newView.FindViewById<ImageView>(Resource.Id.ImgPrimaryCat);
             if (cIcon != null)
             {
-                cIcon.SetImageResource(Resource.Drawable.CollapsedB);
+                cIcon.SetImageResource(Resource.Drawable.Orange_Collapsed);
             }
         }
 
@@ -223,17 +223,17 @@ namespace CalculateIt
             if (newView == null)
                 return;
 
-            ImageView cIcon = newView.FindViewById<ImageView>(Resource.Id.ImgGroupIcon);
+            ImageView cIcon = newView.FindViewById<ImageView>(Resource.Id.ImgPrimaryCat);
             if (cIcon != null)
             {
-                cIcon.SetImageResource(Resource.Drawable.ExpandedB);
+                cIcon.SetImageResource(Resource.Drawable.Orange_Expanded);
             }
         }
 
         void catList_GroupClick (object sender, ExpandableListView.GroupClickEventArgs e)
         {
-            TextView groupName = e.ClickedView.FindViewById<TextView> (Resource.Id.catText);
-            TextView groupId = e.ClickedView.FindViewById<TextView> (Resource.Id.catId);
+            TextView groupName = e.ClickedView.FindViewById<TextView> (Resource.Id.TextPrimaryCat);
+            TextView groupId = e.ClickedView.FindViewById<TextView> (Resource.Id.TextPrimaryCatId);
             if (groupId != null)
             {
                 int catID = System.Convert.ToInt32(groupId.Text);
@@ -260,8 +260,8 @@ namespace CalculateIt
 
         protected void catList_ChildClick(object sender, ExpandableListView.ChildClickEventArgs e)
         {
-            TextView childName = e.ClickedView.FindViewById<TextView>(Resource.Id.ccatText);
-            TextView childId = e.ClickedView.FindViewById<TextView>(Resource.Id.ccatId);
+            TextView childName = e.ClickedView.FindViewById<TextView>(Resource.Id.TextSecondCat);
+            TextView childId = e.ClickedView.FindViewById<TextView>(Resource.Id.TextSecondCatId);
             if (childId != null)
             {
                 int catID = System.Convert.ToInt32(childId.Text);
@@ -286,7 +286,7 @@ namespace CalculateIt
 
         private void wordListView_ItemClick(object sender, AdapterView.ItemClickEventArgs e)
         {
-            TextView wordRowId = e.View.FindViewById<TextView>(Resource.Id.WordRowId);
+            TextView wordRowId = e.View.FindViewById<TextView>(Resource.Id.formulaItemId);
 
             if (m_keyFeedback == 1)
             {
@@ -300,7 +300,7 @@ namespace CalculateIt
             Intent intent = new Intent();
             intent.SetClass(this, typeof(ActivityCalculate));
             intent.SetFlags(ActivityFlags.ClearTop);
-            intent.PutExtra(Resources.GetString(Resource.String.str_formulaid), System.Convert.ToInt32(wordRowId.Text));
+            intent.PutExtra(Resources.GetString(Resource.String.Args_FormulaId), System.Convert.ToInt32(wordRowId.Text));
 
             StartActivityForResult(intent, 0);
         }
@@ -309,16 +309,16 @@ namespace CalculateIt
         {
 
             IMenuItem item;
-            item = menu.Add(0, 1, 1, Resource.String.menu_about);
+            item = menu.Add(0, 1, 1, Resource.String.Txt_About);
             item.SetIcon(Android.Resource.Drawable.IcDialogInfo);
 
-            item = menu.Add(0, 2, 2, Resource.String.menu_help);
+            item = menu.Add(0, 2, 2, Resource.String.Txt_Preferences);
             item.SetIcon(Android.Resource.Drawable.IcMenuHelp);
 
-            item = menu.Add(0, 3, 3, Resource.String.menu_tos);
+            item = menu.Add(0, 3, 3, Resource.String.Txt_TermsOfService);
             item.SetIcon(Android.Resource.Drawable.IcDialogInfo);
 
-            item = menu.Add(0, 4, 4, Resource.String.menu_pp);
+            item = menu.Add(0, 4, 4, Resource.String.Txt_PrivacyPolicy);
             item.SetIcon(Android.Resource.Drawable.IcDialogInfo);
 
             return true;

@@ -40,19 +40,19 @@ namespace CalculateIt
 			
 			View itemView = null;
 			
-			if (convertView != null && convertView.Id == Resource.Layout.FormListItem)
+			if (convertView != null && convertView.Id == Resource.Layout.FormulaListItem)
 			{
 				itemView = convertView;
 			}
 			else
 			{
-				itemView = context.LayoutInflater.Inflate(Resource.Layout.FormListItem, parent, false);
+				itemView = context.LayoutInflater.Inflate(Resource.Layout.FormulaListItem, parent, false);
 			}
 					
-			TextView itemTitle = itemView.FindViewById(Resource.Id.itemTitle) as TextView;
+			TextView itemTitle = itemView.FindViewById(Resource.Id.formulaItemText) as TextView;
 			itemTitle.Text = srcRow["F_Name"].ToString();
 				
-			TextView itemId = itemView.FindViewById(Resource.Id.itemId) as TextView;
+			TextView itemId = itemView.FindViewById(Resource.Id.formulaItemId) as TextView;
 			itemId.Text = srcRow["F_Id"].ToString();
 
 			return itemView;

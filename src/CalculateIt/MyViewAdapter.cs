@@ -17,22 +17,22 @@ namespace CalculateIt
         {
             View cv = base.GetGroupView(groupPosition, isExpanded, convertView, parent);
 
-            ImageView cIcon = cv.FindViewById<ImageView>(Resource.Id.ImgGroupIcon);
+            ImageView cIcon = cv.FindViewById<ImageView>(Resource.Id.ImgPrimaryCat);
             if (cIcon != null)
             {
                 if (this.GetChildrenCount(groupPosition) == 0)
                 {
-                    cIcon.SetImageResource(Resource.Drawable.DotB);
+                    cIcon.SetImageResource(Resource.Drawable.Orange_Solid);
                 }
                 else
                 {
                     if (isExpanded == true)
                     {
-                        cIcon.SetImageResource(Resource.Drawable.ExpandedB);
+                        cIcon.SetImageResource(Resource.Drawable.Orange_Expanded);
                     }
                     else
                     {
-                        cIcon.SetImageResource(Resource.Drawable.CollapsedB);
+                        cIcon.SetImageResource(Resource.Drawable.Orange_Collapsed);
                     }
                 }
             }

@@ -1,5 +1,7 @@
 #pragma warning disable 1591
 
+[assembly: Android.Runtime.ResourceDesigner("CalculateIt.Resource", IsApplication=true)]
+
 namespace CalculateIt {
 	
 	
@@ -26,6 +28,8 @@ namespace CalculateIt {
 		}
 		
 		public class Color {
+			
+			public const int GridView = 2131099666;
 			
 			public const int solid_black = 2131099654;
 			
