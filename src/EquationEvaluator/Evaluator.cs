@@ -529,7 +529,7 @@ namespace EquationEvaluator
                     {
                         dTemp = System.Math.Pow(dLeft, 1 / dRight);
                     }
-                    eTemp2 = new Element { ElementType=Element.ElementTypes.Num, oItem=dTemp };
+                    eTemp2 = new Element { ElementType=Element.ElementTypes.Num, oItem=dTemp, Order=eTemp2.Order };
                     stackNums.Push(eTemp2);
 
                     while (stackOps.Count>0)
@@ -552,7 +552,7 @@ namespace EquationEvaluator
                     // Math.Pow returns NaN, rather than throwing, for a negative base with a
                     // fractional exponent.
                     dTemp = System.Math.Pow(dLeft, dRight);
-                    eTemp2 = new Element { ElementType=Element.ElementTypes.Num, oItem=dTemp };
+                    eTemp2 = new Element { ElementType=Element.ElementTypes.Num, oItem=dTemp, Order=eTemp2.Order };
                     stackNums.Push(eTemp2);
 
                     while (stackOps.Count>0)
@@ -603,13 +603,14 @@ namespace EquationEvaluator
                 {
                     // This is the next highest
                     ParseUnary(s, ref pc, ref dRight);
-                    // Subtraction is stored as adding the negated operand, so this branch only
-                    // pushes +: '5-3' becomes [5,-3,+] = 2. Chains keep their value: '2-3-4'
-                    // becomes [2,-3,-4,+,+] = -5.
+                    // Subtraction is stored as adding the operand marked Order -1, which the
+                    // final pass negates after any power or root has been applied to it, so this
+                    // branch only pushes +: '5-3' becomes [5,-3,+] = 2 and '5-2^2' is 5+(-4) = 1.
+                    // Chains keep their value: '2-3-4' becomes [2,-3,-4,+,+] = -5.
                     if (stackNums.Count==1)
                     {
                         // Only number on the stack, move the OP after it
-                        Element eTemp1 = new Element { ElementType=Element.ElementTypes.Num, oItem=dRight*-1d };
+                        Element eTemp1 = new Element { ElementType=Element.ElementTypes.Num, oItem=dRight, Order=-1 };
                         stackNums.Push(eTemp1);
                         Element eTemp2 = new Element { ElementType=Element.ElementTypes.OP, oItem=PLUS, Order=3 };
                         stackNums.Push(eTemp2);
@@ -622,7 +623,7 @@ namespace EquationEvaluator
                             Element eTemp1 = stackNums.Pop();
                             stackOps.Push(eTemp1);
                         }
-                        Element eTemp2 = new Element { ElementType=Element.ElementTypes.Num, oItem=dRight*-1d };
+                        Element eTemp2 = new Element { ElementType=Element.ElementTypes.Num, oItem=dRight, Order=-1 };
                         stackNums.Push(eTemp2);
                         eTemp2 = new Element { ElementType=Element.ElementTypes.OP, oItem=PLUS, Order=3 };
                         stackNums.Push(eTemp2);
@@ -648,14 +649,15 @@ namespace EquationEvaluator
                     else
                     {
                         // Push all higher orders
-                        while (stackNums.Peek().ElementType == Element.ElementTypes.OP && stackNums.Peek().Order >= 2)
+                        while (stackNums.Peek().ElementType == Element.ElementTypes.OP && stackNums.Peek().Order > 2)
                         {
                             Element eTemp1 = stackNums.Pop();
                             stackOps.Push(eTemp1);
                         }
-                        // Every trailing operator of Order 2 or more is lifted, so the new *
-                        // applies to the latest operand before any pending addition. Worked:
-                        // '1+2*3' lifts the + and ends as [1,2,3,*,+] = 7.
+                        // Only trailing + operators (Order 3) are lifted, so the new * applies to
+                        // the latest operand before any pending addition, while a pending * or /
+                        // stays and is applied first, left to right. Worked: '1+2*3' lifts the +
+                        // and ends as [1,2,3,*,+] = 7; '12/2*3' ends as [12,2,/,3,*] = 18.
                         Element eTemp2 = new Element { ElementType = Element.ElementTypes.Num, oItem = dRight };
                         stackNums.Push(eTemp2);
                         eTemp2 = new Element { ElementType = Element.ElementTypes.OP, oItem = MULT, Order=2 };
@@ -682,7 +684,7 @@ namespace EquationEvaluator
                     else
                     {
                         // Push all higher orders
-                        while (stackNums.Peek().ElementType == Element.ElementTypes.OP && stackNums.Peek().Order >= 2)
+                        while (stackNums.Peek().ElementType == Element.ElementTypes.OP && stackNums.Peek().Order > 2)
                         {
                             Element eTemp1 = stackNums.Pop();
                             stackOps.Push(eTemp1);
@@ -719,7 +721,7 @@ namespace EquationEvaluator
                 // order. stackOps is empty here after the last restore.
                 if (e.ElementType == Element.ElementTypes.Num)
                 {
-                    stackOps.Push(e);
+                    stackOps.Push(e.Order == -1 ? new Element { ElementType=Element.ElementTypes.Num, oItem=-Convert.ToDouble(e.oItem) } : e);
                 }
                 else
                 {
