@@ -130,7 +130,6 @@ namespace CalculateIt
 			{
 				intent.SetClass (this, typeof(ActivityMain));
 			}
-			intent.SetClass(this, typeof(ActivityMain));
 			intent.SetFlags(ActivityFlags.ClearTop);
 			StartActivityForResult(intent, 0);
 		}
@@ -444,9 +443,8 @@ namespace CalculateIt
 				}
 				else
 				{
-					Element top = m_ElementStack.Peek();
 					// If the LP is preceded by a number, we can't use it.
-					if(top.ElementType != Element.ElementTypes.OP)
+					if(m_ElementStack.Count == 0 || m_ElementStack.Peek().ElementType != Element.ElementTypes.OP)
 					{
 						break;
 					}
@@ -530,9 +528,9 @@ namespace CalculateIt
 				try
 				{
 					string text = txt_formula.Text;
-					if(!m_ClearBuffer)
+					if(!m_BufferEmpty && m_BufferElement.ElementType == Element.ElementTypes.Num)
 					{
-						// Add the current pending number.
+						// Add the current pending number, typed or recalled.
 						text += m_BufferElement.Item;
 					}
 					result = m_eval.Evaluate (text);
@@ -601,13 +599,13 @@ namespace CalculateIt
 				break;
 
 			case "btn_MemSet":
-				SetMemory (Convert.ToDouble (m_BufferElement.Item));
+				SetMemory (m_eval.Evaluate (m_BufferElement.Item));
 				break;
 			case "btn_MemPlus":
-				MemoryPlus (Convert.ToDouble (m_BufferElement.Item));
+				MemoryPlus (m_eval.Evaluate (m_BufferElement.Item));
 				break;
 			case "btn_MemMinus":
-				MemoryMinus (Convert.ToDouble (m_BufferElement.Item));
+				MemoryMinus (m_eval.Evaluate (m_BufferElement.Item));
 				break;
 			case "btn_MemClear":
 				ClearMemory ();
@@ -616,6 +614,7 @@ namespace CalculateIt
 				m_BufferElement.ElementType = Element.ElementTypes.Num;
 				m_BufferElement.Item = GetMemory ().ToString ();
 				m_ClearBuffer = true;
+				m_BufferEmpty = false;
 				break;
 
 			case "btn_Clear":
