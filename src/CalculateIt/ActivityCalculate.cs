@@ -123,11 +123,14 @@ namespace CalculateIt
 				tabbtnCalculator.Checked				= false;
 				tabbtnFormualas.Checked					= true;
 
+				tabbtnCalculator.CheckedChange			-= tabbtnCalculator_CheckedChange;
 				tabbtnCalculator.CheckedChange			+= tabbtnCalculator_CheckedChange;
+				tabbtnFormualas.CheckedChange			-= tabbtnFormualas_CheckedChange;
 				tabbtnFormualas.CheckedChange			+= tabbtnFormualas_CheckedChange;
 
 				// Controls
 				btnCalc									= FindViewById <Button> ( Resource.Id.btnCalc );
+				btnCalc.Click							-= btnCalc_Click;
 				btnCalc.Click							+= btnCalc_Click;
 
 				txtTitle								= FindViewById <TextView> ( Resource.Id.labelFormula );

@@ -105,7 +105,9 @@ namespace CalculateIt
 			tabbtnCalculator.Checked = true;
 			tabbtnFormualas.Checked = false;
 
+			tabbtnCalculator.CheckedChange -= tabbtnCalculator_CheckedChange;
 			tabbtnCalculator.CheckedChange += tabbtnCalculator_CheckedChange;
+			tabbtnFormualas.CheckedChange -= tabbtnFormualas_CheckedChange;
 			tabbtnFormualas.CheckedChange += tabbtnFormualas_CheckedChange;
 			// System services.
 			SysVibrator = (Vibrator)GetSystemService (VibratorService);

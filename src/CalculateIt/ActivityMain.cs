@@ -123,7 +123,9 @@ namespace CalculateIt
                 tabbtnCalculator.Checked = false;
                 tabbtnFormualas.Checked = true;
 
+                tabbtnCalculator.CheckedChange -= new EventHandler<CompoundButton.CheckedChangeEventArgs>(tabbtnCalculator_CheckedChange);
                 tabbtnCalculator.CheckedChange += new EventHandler<CompoundButton.CheckedChangeEventArgs>(tabbtnCalculator_CheckedChange);
+                tabbtnFormualas.CheckedChange -= new EventHandler<CompoundButton.CheckedChangeEventArgs>(tabbtnFormualas_CheckedChange);
                 tabbtnFormualas.CheckedChange += new EventHandler<CompoundButton.CheckedChangeEventArgs>(tabbtnFormualas_CheckedChange);
 
                 if (m_db == null)
@@ -170,14 +172,19 @@ namespace CalculateIt
 
                 catList.ChoiceMode = ChoiceMode.Single;
                 catList.CacheColorHint = Android.Graphics.Color.Transparent;
+                catList.ChildClick -= new EventHandler<Android.Widget.ExpandableListView.ChildClickEventArgs>(catList_ChildClick);
                 catList.ChildClick += new EventHandler<Android.Widget.ExpandableListView.ChildClickEventArgs>(catList_ChildClick);
+                catList.GroupClick -= new EventHandler<Android.Widget.ExpandableListView.GroupClickEventArgs>(catList_GroupClick);
                 catList.GroupClick += new EventHandler<Android.Widget.ExpandableListView.GroupClickEventArgs>(catList_GroupClick);
+                catList.GroupExpand -= new EventHandler<Android.Widget.ExpandableListView.GroupExpandEventArgs>(catList_GroupExpand);
                 catList.GroupExpand += new EventHandler<Android.Widget.ExpandableListView.GroupExpandEventArgs>(catList_GroupExpand);
+                catList.GroupCollapse -= new EventHandler<Android.Widget.ExpandableListView.GroupCollapseEventArgs>(catList_GroupCollapse);
                 catList.GroupCollapse += new EventHandler<Android.Widget.ExpandableListView.GroupCollapseEventArgs>(catList_GroupCollapse);
                 
 
                 wordListView = FindViewById<ListView>(Resource.Id.wordListView);
                 wordListView.CacheColorHint = Resources.GetColor(Resource.Color.GridView);
+                wordListView.ItemClick -= new EventHandler<AdapterView.ItemClickEventArgs>(wordListView_ItemClick);
                 wordListView.ItemClick += new EventHandler<AdapterView.ItemClickEventArgs>(wordListView_ItemClick);
             }
             catch (Exception)
