@@ -16,18 +16,16 @@ namespace Android.Views
 	{
 		Visible = 0,
 		Invisible = 4,
-		Gone = 8,
 	}
 
 	public class View : Java.Lang.Object
 	{
 		internal bool ShowsAd;
 
-		public View ( Context context ) { Context = context; }
+		public View ( Context context ) { }
 		public View ( Context context, IAttributeSet attrs ) : this ( context ) { }
 		public View ( Context context, IAttributeSet attrs, int defStyle ) : this ( context ) { }
 
-		public Context Context { get; }
 		public bool Enabled { get; set; } = true;
 		public int Id { get; set; } = -1;
 		public Java.Lang.Object Tag { get; set; }

@@ -61,7 +61,7 @@ namespace Android.Widget
 			set {
 				if ( isChecked != value ) {
 					isChecked = value;
-					CheckedChange?.Invoke ( this, new CheckedChangeEventArgs ( value ) );
+					CheckedChange?.Invoke ( this, new CheckedChangeEventArgs ( ) );
 				}
 			}
 		}
@@ -73,12 +73,7 @@ namespace Android.Widget
 			return base.PerformClick ( );
 		}
 
-		public class CheckedChangeEventArgs : EventArgs
-		{
-			public CheckedChangeEventArgs ( bool isChecked ) { IsChecked = isChecked; }
-
-			public bool IsChecked { get; }
-		}
+		public class CheckedChangeEventArgs : EventArgs { }
 	}
 
 	public class ToggleButton : CompoundButton
@@ -133,7 +128,6 @@ namespace Android.Widget
 
 	public enum ChoiceMode
 	{
-		None = 0,
 		Single = 1,
 	}
 
@@ -160,24 +154,15 @@ namespace Android.Widget
 
 		public bool PerformItemClick ( View view, int position, long id )
 		{
-			ItemClick?.Invoke ( this, new ItemClickEventArgs ( this, view, position, id ) );
+			ItemClick?.Invoke ( this, new ItemClickEventArgs ( view ) );
 			return ItemClick != null;
 		}
 
 		public class ItemClickEventArgs : EventArgs
 		{
-			public ItemClickEventArgs ( AdapterView parent, View view, int position, long id )
-			{
-				Parent = parent;
-				View = view;
-				Position = position;
-				Id = id;
-			}
+			public ItemClickEventArgs ( View view ) { View = view; }
 
-			public AdapterView Parent { get; }
 			public View View { get; }
-			public int Position { get; }
-			public long Id { get; }
 		}
 	}
 
@@ -302,7 +287,7 @@ namespace Android.Widget
 		/// <summary>A tap on a group: GroupClick, then, unless handled, expand or collapse it.</summary>
 		internal void PerformGroupClick ( int group )
 		{
-			var e = new GroupClickEventArgs ( this, RowView ( group, -1 ), group, group );
+			var e = new GroupClickEventArgs ( RowView ( group, -1 ) );
 			GroupClick?.Invoke ( this, e );
 			if ( GroupClick != null && e.Handled ) {
 				return;
@@ -317,43 +302,22 @@ namespace Android.Widget
 		}
 
 		internal void PerformChildClick ( int group, int child ) =>
-			ChildClick?.Invoke ( this, new ChildClickEventArgs ( this, RowView ( group, child ), group, child, child ) );
+			ChildClick?.Invoke ( this, new ChildClickEventArgs ( RowView ( group, child ) ) );
 
 		// As Xamarin's do, these arguments start out handled; a handler sets Handled = false to let the list act.
 		public class GroupClickEventArgs : EventArgs
 		{
-			public GroupClickEventArgs ( ExpandableListView parent, View clickedView, int groupPosition, long id )
-			{
-				Parent = parent;
-				ClickedView = clickedView;
-				GroupPosition = groupPosition;
-				Id = id;
-			}
+			public GroupClickEventArgs ( View clickedView ) { ClickedView = clickedView; }
 
 			public bool Handled { get; set; } = true;
-			public ExpandableListView Parent { get; }
 			public View ClickedView { get; }
-			public int GroupPosition { get; }
-			public long Id { get; }
 		}
 
 		public class ChildClickEventArgs : EventArgs
 		{
-			public ChildClickEventArgs ( ExpandableListView parent, View clickedView, int groupPosition, int childPosition, long id )
-			{
-				Parent = parent;
-				ClickedView = clickedView;
-				GroupPosition = groupPosition;
-				ChildPosition = childPosition;
-				Id = id;
-			}
+			public ChildClickEventArgs ( View clickedView ) { ClickedView = clickedView; }
 
-			public bool Handled { get; set; } = true;
-			public ExpandableListView Parent { get; }
 			public View ClickedView { get; }
-			public int GroupPosition { get; }
-			public int ChildPosition { get; }
-			public long Id { get; }
 		}
 
 		public class GroupExpandEventArgs : EventArgs

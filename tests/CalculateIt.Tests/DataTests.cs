@@ -27,7 +27,7 @@ namespace CalculateIt.Tests
 		static FormulaDB CopyOfTheShippedDatabase ( )
 		{
 			Phones.FirstStart ( out _ );
-			string copy = Path.GetTempFileName ( );
+			string copy = Path.Combine ( Phones.Home, "Copy.db" );
 			File.Copy ( Db, copy, true );
 			return new FormulaDB ( copy );
 		}
