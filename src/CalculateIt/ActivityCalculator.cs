@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 using Android.App;
@@ -546,7 +547,7 @@ namespace CalculateIt
 				ClearE ();
 				m_ElementStack.Clear();
 				m_BufferElement.ElementType = Element.ElementTypes.Num;
-				m_BufferElement.Item = result.ToString ();
+				m_BufferElement.Item = result.ToString (CultureInfo.InvariantCulture);
 				m_ClearBuffer = true;
 				m_BufferEmpty = false;
 				break;
@@ -578,7 +579,7 @@ namespace CalculateIt
 				}
 				else if(btnName == "btn_e")
 				{
-					function = "pow(" + Math.E.ToString () + ",{0})";
+					function = "pow(" + Math.E.ToString (CultureInfo.InvariantCulture) + ",{0})";
 				}
 				else if(btnName == "btn_PlusMinus")
 				{
@@ -614,7 +615,7 @@ namespace CalculateIt
 				break;
 			case "btn_MemRecall":
 				m_BufferElement.ElementType = Element.ElementTypes.Num;
-				m_BufferElement.Item = GetMemory ().ToString ();
+				m_BufferElement.Item = GetMemory ().ToString (CultureInfo.InvariantCulture);
 				m_ClearBuffer = true;
 				m_BufferEmpty = false;
 				break;

@@ -45,7 +45,7 @@ namespace EquationEvaluator
 		{
 			object []		arParams			= new object [ paramValueList.Count ];
 			paramValueList.CopyTo ( arParams );
-			string			sEql				= string.Format ( FormulaSpec, arParams );
+			string			sEql				= string.Format ( System.Globalization.CultureInfo.InvariantCulture, FormulaSpec, arParams );
 
 			Evaluator		eval				= new Evaluator ( );
 			return ( eval.Evaluate ( sEql ) );

@@ -347,7 +347,7 @@ namespace EquationEvaluator
 			}
 
 			int iLen = pc-s0;
-			fNum = Convert.ToDouble(s.Substring(s0, iLen));
+			fNum = Convert.ToDouble(s.Substring(s0, iLen), System.Globalization.CultureInfo.InvariantCulture);
 
 			return true; // Got a number
 		}

@@ -59,6 +59,13 @@ namespace CalculateIt.Tests
 		}
 
 		[Fact]
+		public void KeysWorkWhereTheDecimalSeparatorIsAComma ( )
+		{
+			var phone = Calculator ( );
+			Assert.Contains ( "txtBuffer EditText \"4.218281828459", Phones.InGerman ( ( ) => Keys ( phone, "1 e Plus 1 Decimal 5 Equal" ) ) );
+		}
+
+		[Fact]
 		public void EqualsOnNothingIsAnError ( )
 		{
 			Assert.Contains ( "txtError TextView \"E\"", Keys ( Calculator ( ), "Equal" ) );

@@ -112,6 +112,7 @@ namespace CalculateIt.Tests
 		{
 			var trapezoid = new Formula ( "Trapezoid Area", "(({0})+({1}))*({2})/2" );
 			Assert.Equal ( 16d, trapezoid.Evaluate ( new List<object> { 3, 5, 4 } ) );
+			Assert.Equal ( 13d, Phones.InGerman ( ( ) => trapezoid.Evaluate ( new List<object> { 1.5, 5, 4 } ) ) );
 		}
 	}
 }

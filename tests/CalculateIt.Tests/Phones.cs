@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using Device;
 using Xunit;
@@ -20,6 +21,18 @@ namespace CalculateIt.Tests
 			var phone = new Phone ( );
 			screen = phone.Start ( );
 			return phone;
+		}
+
+		/// <summary>Runs the action where the decimal separator is a comma.</summary>
+		internal static T InGerman<T> ( Func<T> action )
+		{
+			CultureInfo culture = CultureInfo.CurrentCulture;
+			CultureInfo.CurrentCulture = new CultureInfo ( "de-DE" );
+			try {
+				return action ( );
+			} finally {
+				CultureInfo.CurrentCulture = culture;
+			}
 		}
 
 		/// <summary>Runs the commands in turn and returns the last screen.</summary>
