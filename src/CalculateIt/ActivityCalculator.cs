@@ -472,14 +472,10 @@ namespace CalculateIt
 						rpCount--;
 					}
 				}
-				// Any extra LPs?
-				if (rpCount > 0)
+				// Any extra LPs, and a pending value (typed, recalled or a function) to close them with?
+				if (rpCount > 0 && !m_BufferEmpty)
 				{
-					// Clear the buffer if user entered anything into it.
-					if(!m_ClearBuffer)
-					{
-						m_ElementStack.Push (m_BufferElement);   // Save pending number.
-					}
+					m_ElementStack.Push (m_BufferElement);   // Save pending value.
 					// Pop all items following the LP.
 					element.ElementType = Element.ElementTypes.RP;
 					element.Item = btnText;

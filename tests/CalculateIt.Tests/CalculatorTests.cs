@@ -48,6 +48,8 @@ namespace CalculateIt.Tests
 		[InlineData ( "1 2 Div 2 Mult 3 Equal", "18" )]
 		[InlineData ( "1 Decimal 5 Plus 9 ClearE 2 Equal", "3.5" )]
 		[InlineData ( "5 LP", "5" )]
+		[InlineData ( "LP 2 Plus 3 Sqr RP", "11" )]
+		[InlineData ( "LP RP", "0" )]
 		[InlineData ( "3 Sqr MemSet Clear MemRecall", "9" )]
 		[InlineData ( "5 MemSet Clear MemRecall Plus 2 Equal", "7" )]
 		[InlineData ( "5 MemSet Clear 2 Plus MemRecall Equal", "7" )]
