@@ -77,11 +77,13 @@ namespace CalculateIt
 			cmd.Parameters.AddWithValue("@name", sName ?? string.Empty);
 			cmd.Parameters.AddWithValue("@desc", sDesc ?? string.Empty);
 			cmd.ExecuteNonQuery();
+			cmd.Dispose();
 			
 			// Get the last inserted id.
 			sQuery = "Select max(C_Id) From XCategory";
 			cmd = new SqliteCommand(sQuery, conn);
 			int catId = Convert.ToInt32(cmd.ExecuteScalar());
+			cmd.Dispose();
 
 			conn.Close();
 			
@@ -103,6 +105,7 @@ namespace CalculateIt
 			cmd.Parameters.AddWithValue("@name", sName ?? string.Empty);
 			cmd.Parameters.AddWithValue("@desc", sDesc ?? string.Empty);
 			cmd.ExecuteNonQuery();
+			cmd.Dispose();
 			
 			conn.Close();
 			
@@ -122,6 +125,7 @@ namespace CalculateIt
 			// Execute the command.
 			SqliteCommand cmd = new SqliteCommand(sQuery, conn);
 			cmd.ExecuteNonQuery();
+			cmd.Dispose();
 			
 			conn.Close();
 		}
@@ -136,6 +140,8 @@ namespace CalculateIt
 			conn.Open();
 			
 			DataTable dt = ExecQuery(conn, TAB_XCATEGORY, sQuery);
+
+			conn.Close();
 
 			return dt;
 		}
@@ -154,6 +160,7 @@ namespace CalculateIt
 			SqliteCommand cmd = new SqliteCommand(sQuery, conn);
 
 			cmd.ExecuteNonQuery();
+			cmd.Dispose();
 			
 			conn.Close();
 
@@ -174,6 +181,7 @@ namespace CalculateIt
 			SqliteCommand cmd = new SqliteCommand(sQuery, conn);
 
 			cmd.ExecuteNonQuery();
+			cmd.Dispose();
 			
 			conn.Close();
 
@@ -196,11 +204,13 @@ namespace CalculateIt
 			cmd.Parameters.AddWithValue("@formula", sFormula ?? string.Empty);
 			cmd.Parameters.AddWithValue("@desc", sDesc ?? string.Empty);
 			cmd.ExecuteNonQuery();
+			cmd.Dispose();
 
 			// Get the last inserted id.
 			sQuery = "Select max(F_Id) From Formulas";
 			cmd = new SqliteCommand(sQuery, conn);
 			int formId = Convert.ToInt32(cmd.ExecuteScalar());
+			cmd.Dispose();
 
 			// Which category was the formula added to?.
 			sInsert = "Insert into FormulaXCategory (F_Id, C_Id) Values ({0}, {1})";
@@ -208,6 +218,7 @@ namespace CalculateIt
 
 			cmd = new SqliteCommand(sQuery, conn);
 			cmd.ExecuteNonQuery();
+			cmd.Dispose();
 
 			conn.Close();
 
@@ -230,6 +241,7 @@ namespace CalculateIt
 			cmd.Parameters.AddWithValue("@desc", sDesc ?? string.Empty);
 			cmd.Parameters.AddWithValue("@formula", sFormula ?? string.Empty);
 			cmd.ExecuteNonQuery();
+			cmd.Dispose();
 			
 			conn.Close();
 			
@@ -244,11 +256,12 @@ namespace CalculateIt
 			conn.Open();
 
 			// Delete the formula parameters.
-			string sDelete = "DELETE From Parameters Where P_Id in(Select P.P_Id From Formulas F, FormulaParameters FP, Parameters P Where F.F_Id = FP.F_Id And FP.P_Id = P.P_Id And F.F_Id = {0})";
+			string sDelete = "DELETE From Parameters Where P_Id in(Select P.P_Id From Formulas F, FormulaParameters FP, Parameters P Where F.F_Id = FP.F_Id And FP.P_Id = P.P_Id And F.F_Id = {0}) Or F_Id = {0}";
 			string sQuery = string.Format(sDelete, formId);
 
 			SqliteCommand cmd = new SqliteCommand(sQuery, conn);
 			cmd.ExecuteNonQuery();
+			cmd.Dispose();
 
 			// Delete the formula.
 			// FormulaParameters.
@@ -257,6 +270,7 @@ namespace CalculateIt
 
 			cmd = new SqliteCommand(sQuery, conn);
 			cmd.ExecuteNonQuery();
+			cmd.Dispose();
 
 			// Formulas.
 			sDelete = "DELETE FROM Formulas Where F_Id = {0}";
@@ -264,6 +278,7 @@ namespace CalculateIt
 			
 			cmd = new SqliteCommand(sQuery, conn);
 			cmd.ExecuteNonQuery();
+			cmd.Dispose();
 			
 			conn.Close();
 		}
@@ -281,6 +296,8 @@ namespace CalculateIt
 			
 			DataTable dt = ExecQuery(conn, TAB_FORMULAS, sQuery);
 			
+			conn.Close();
+			
 			return dt;
 		}
 		
@@ -296,6 +313,8 @@ namespace CalculateIt
 			conn.Open();
 			
 			DataTable dt = ExecQuery(conn, TAB_FORMULAS, sQuery);
+			
+			conn.Close();
 			
 			return dt;
 		}
@@ -313,6 +332,8 @@ namespace CalculateIt
 			
 			DataTable dt = ExecQuery(conn, TAB_FORMULAS, sQuery);
 			
+			conn.Close();
+			
 			return dt;
 		}
 		
@@ -329,6 +350,8 @@ namespace CalculateIt
 			
 			DataTable dt = ExecQuery(conn, TAB_PARAMS, sQuery);
 			
+			conn.Close();
+			
 			return dt;
 		}
 		
@@ -339,9 +362,10 @@ namespace CalculateIt
 			SqliteConnection conn = new SqliteConnection(conStr);
 			conn.Open();
 			
-			// Get the parameter count.
-			SqliteCommand cmd = new SqliteCommand("Select count(P_Id) From Parameters Where F_Id = " + formId, conn);
+			// Get the highest parameter index; deleting a parameter leaves a gap in the indexes.
+			SqliteCommand cmd = new SqliteCommand("Select ifnull(max(P_Index), 0) From Parameters Where F_Id = " + formId, conn);
 			int paramCount = Convert.ToInt32(cmd.ExecuteScalar());
+			cmd.Dispose();
 			
 			string sInsert = "Insert into Parameters (P_Name, P_Type, P_Description, F_Id, P_Index) Values (@name, @type, @desc, {0}, {1})";
 			string sQuery = string.Format(sInsert, formId, paramCount + 1);
@@ -351,10 +375,12 @@ namespace CalculateIt
 			cmd.Parameters.AddWithValue("@type", sType ?? string.Empty);
 			cmd.Parameters.AddWithValue("@desc", sDesc ?? string.Empty);
 			cmd.ExecuteNonQuery();
+			cmd.Dispose();
 			
 			// Get the last inserted id.
 			cmd = new SqliteCommand("Select max(P_Id) From Parameters", conn);
 			int paramId = Convert.ToInt32(cmd.ExecuteScalar());
+			cmd.Dispose();
 
 			conn.Close();
 			
@@ -377,6 +403,7 @@ namespace CalculateIt
 			cmd.Parameters.AddWithValue("@desc", sDesc ?? string.Empty);
 			cmd.Parameters.AddWithValue("@type", sType ?? string.Empty);
 			cmd.ExecuteNonQuery();
+			cmd.Dispose();
 			
 			conn.Close();
 			
@@ -396,6 +423,7 @@ namespace CalculateIt
 			// Execute the command.
 			SqliteCommand cmd = new SqliteCommand(sQuery, conn);
 			cmd.ExecuteNonQuery();
+			cmd.Dispose();
 
 			// Delete the parameter.
 			sDelete = "DELETE FROM Parameters Where P_Id = {0}";
@@ -404,6 +432,7 @@ namespace CalculateIt
 			// Execute the command.
 			cmd = new SqliteCommand(sQuery, conn);
 			cmd.ExecuteNonQuery();
+			cmd.Dispose();
 			
 			conn.Close();
 		}
@@ -417,16 +446,19 @@ namespace CalculateIt
 			// Get the parameter count.
 			SqliteCommand cmd = new SqliteCommand("Select count(P_Id) From Parameters Where F_Id = " + formId, conn);
 			int paramCount = Convert.ToInt32(cmd.ExecuteScalar());
+			cmd.Dispose();
 			
 			// If we are going to move out of the array, just return.
 			if (moveUp && curIdx == 1)
 			{
+				conn.Close();
 				return curIdx;
 			}
 
 			// If we are going to move out of the array, just return.
 			if (!moveUp && curIdx == paramCount)
 			{
+				conn.Close();
 				return curIdx;
 			}
 			
@@ -439,6 +471,7 @@ namespace CalculateIt
 			
 			cmd = new SqliteCommand(sQuery, conn);
 			int parmId2 = Convert.ToInt32(cmd.ExecuteScalar());
+			cmd.Dispose();
 			
 			// Move the index of the selected parameter
 			string sUpdate = "Update Parameters Set P_Index = {1} Where P_Id = {0}";
@@ -446,12 +479,14 @@ namespace CalculateIt
 			
 			cmd = new SqliteCommand(sQuery, conn);
 			cmd.ExecuteNonQuery();
+			cmd.Dispose();
 			
 			sUpdate = "Update Parameters Set P_Index = {1} Where P_Id = {0}";
 			sQuery = string.Format(sUpdate, parmId2, curIdx);
 			
 			cmd = new SqliteCommand(sQuery, conn);
 			cmd.ExecuteNonQuery();
+			cmd.Dispose();
 			
 			conn.Close();
 			
@@ -539,6 +574,7 @@ namespace CalculateIt
 			}
 			
 			rdr.Close();
+			cmd.Dispose();
 			
 			return newTable;
 		}

@@ -2,6 +2,8 @@ using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Linq;
+using System.Runtime.InteropServices;
+using System.Text;
 using Device;
 using EquationEvaluator;
 using Mono.Data.Sqlite;
@@ -24,13 +26,24 @@ namespace CalculateIt.Tests
 			}
 		}
 
+		static string Copy => Path.Combine ( Phones.Home, "Copy.db" );
+
 		static FormulaDB CopyOfTheShippedDatabase ( )
 		{
 			Phones.FirstStart ( out _ );
-			string copy = Path.Combine ( Phones.Home, "Copy.db" );
-			File.Copy ( Db, copy, true );
-			return new FormulaDB ( copy );
+			File.Copy ( Db, Copy, true );
+			return new FormulaDB ( Copy );
 		}
+
+		[DllImport ( "libc" )]
+		static extern int readlink ( string path, byte [] buffer, int size );
+
+		/// <summary>The process's open file descriptors on that file.</summary>
+		static int OpenHandles ( string file ) => Directory.GetFiles ( "/proc/self/fd" ).Count ( fd => {
+			var buffer = new byte [ 4096 ];
+			int length = readlink ( fd, buffer, buffer.Length );
+			return length > 0 && Encoding.UTF8.GetString ( buffer, 0, length ) == file;
+		} );
 
 		static string [] Names ( DataTable table, string column ) => table.Rows.Cast<DataRow> ( ).Select ( r => r [ column ].ToString ( ) ).ToArray ( );
 
@@ -63,6 +76,7 @@ namespace CalculateIt.Tests
 		public void FormulaDbKeepsCategoriesFormulasAndTheirLinks ( )
 		{
 			FormulaDB db = CopyOfTheShippedDatabase ( );
+			int handles = OpenHandles ( Copy );
 			db.LoadDB ( );
 			Assert.Equal ( new [] { "XCategory", "Formulas", "Parameters", "FormulaXCategory" }, db.Formulas.Tables.Cast<DataTable> ( ).Select ( t => t.TableName ) );
 			Assert.Equal ( 15, db.Formulas.Tables [ "Formulas" ].Rows.Count );
@@ -86,12 +100,14 @@ namespace CalculateIt.Tests
 			Assert.Empty ( db.GetFormula ( form ).Rows );
 			db.DeleteXCategory ( cat );
 			Assert.DoesNotContain ( "Mechanics", Names ( db.GetXCategories ( ), "C_Name" ) );
+			Assert.Equal ( handles, OpenHandles ( Copy ) );
 		}
 
 		[Fact]
 		public void FormulaDbAddsUpdatesMovesAndDeletesParameters ( )
 		{
 			FormulaDB db = CopyOfTheShippedDatabase ( );
+			int handles = OpenHandles ( Copy );
 			int depth = db.AddParameter ( 3, "Depth", "", "NUMERIC" );
 			db.UpdateParameter ( depth, "Height", "", "NUMERIC" );
 			Assert.Equal ( new [] { "Length", "Width", "Height" }, Names ( db.GetParameters ( 3 ), "P_Name" ) );
@@ -103,8 +119,11 @@ namespace CalculateIt.Tests
 
 			db.DeleteParameter ( depth );
 			Assert.Equal ( new [] { "Length", "Width" }, Names ( db.GetParameters ( 3 ), "P_Name" ) );
+			db.AddParameter ( 3, "Depth", "", "NUMERIC" );
+			Assert.Equal ( new [] { "1", "3", "4" }, Names ( db.GetParameters ( 3 ), "P_Index" ) );
 			db.DeletedFormula ( 3 );
 			Assert.Empty ( db.GetParameters ( 3 ).Rows );
+			Assert.Equal ( handles, OpenHandles ( Copy ) );
 		}
 
 		[Fact]
