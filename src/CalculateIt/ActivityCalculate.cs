@@ -182,6 +182,9 @@ namespace CalculateIt
 		private void tabbtnCalculator_CheckedChange ( object sender, Android.Widget.CompoundButton.CheckedChangeEventArgs e )
 		{
 			ToggleButton	btnSender	= sender as ToggleButton;
+			if ( !btnSender.Checked ) {
+				return;
+			}
 			btnSender.Checked			= false;
 
 			var intent = new Intent ( );			

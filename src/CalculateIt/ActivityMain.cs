@@ -200,6 +200,8 @@ namespace CalculateIt
         void tabbtnCalculator_CheckedChange(object sender, CompoundButton.CheckedChangeEventArgs e)
         {
             ToggleButton tgl = sender as ToggleButton;
+            if (!tgl.Checked)
+                return;
             tgl.Checked = false;
 
             Intent intent = new Intent();
