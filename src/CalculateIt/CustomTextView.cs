@@ -39,8 +39,6 @@ namespace CalculateIt
 		
 		protected override void OnDraw(Canvas canvas)
 		{
-			base.OnDraw(canvas);
-			
 			RectF r = new RectF();
 			Rect rTxt = new Rect();
 			GetLocalVisibleRect(rTxt);
@@ -52,6 +50,8 @@ namespace CalculateIt
 			paint.Color = BackColor;
 			paint.StrokeWidth = BorderWidth;
 			canvas.DrawRoundRect(r, Radius, Radius, paint);
+			
+			base.OnDraw(canvas);
 			
 			paint = new Paint();
 			paint.SetStyle(Paint.Style.Stroke);

@@ -35,10 +35,10 @@ namespace CalculateIt
                         cIcon.SetImageResource(Resource.Drawable.Orange_Collapsed);
                     }
                 }
+                cIcon.Invalidate();
             }
 
             cv.Invalidate();
-            cIcon.Invalidate();
 
             return cv;
         }
