@@ -41,7 +41,9 @@ namespace CalculateIt
 				conn.Open ( );
 				conn.Close ( );
 
-				CopyDataBase ( ctx );
+				if ( CopyDataBase ( ctx ) == false ) {
+					return false;
+				}
 			}
 			catch ( Exception )
 			{
@@ -122,22 +124,22 @@ namespace CalculateIt
 			try
 			{
 				string			databasePath			= DBPath ( ctx );
-				FileStream		dbFileWriter			= File.Open ( databasePath, FileMode.Truncate );
-
-				const int		numFiles				= 1;
-				const string	assetFileFormat			= "Formulas.db.{0}";
-
-				for ( int i = 1; i <= numFiles; ++i )
+				using ( FileStream		dbFileWriter			= File.Open ( databasePath, FileMode.Truncate ) )
 				{
-					Stream						dbAssetInput		= ctx.Assets.Open ( string.Format ( assetFileFormat, i ) );
-					GZipStream					dbFileInput			= new GZipStream ( dbAssetInput, CompressionMode.Decompress );
-	
-					dbFileInput.CopyTo ( dbFileWriter );
-					dbAssetInput.Close ( );
-				}
+					const int		numFiles				= 1;
+					const string	assetFileFormat			= "Formulas.db.{0}";
 
-				dbFileWriter.Flush ( );
-				dbFileWriter.Close ( );
+					for ( int i = 1; i <= numFiles; ++i )
+					{
+						using ( Stream				dbAssetInput		= ctx.Assets.Open ( string.Format ( assetFileFormat, i ) ) )
+						using ( GZipStream			dbFileInput			= new GZipStream ( dbAssetInput, CompressionMode.Decompress ) )
+						{
+							dbFileInput.CopyTo ( dbFileWriter );
+						}
+					}
+
+					dbFileWriter.Flush ( );
+				}
 			}
 			catch ( Exception )
 			{
