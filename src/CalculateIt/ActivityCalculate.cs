@@ -87,7 +87,7 @@ namespace CalculateIt
 			if ( m_FId == -1 ) {
 				m_FId = prefs.GetInt ( Resources.GetString ( Resource.String.Prefs_CurFormula ), -1 );
 			}
-			m_keyFeedback = FormulaPrefs.ValidInt ( prefs.GetString ( Resources.GetString ( Resource.String.Prefs_KeyFeedback ), "0" ), 0 );
+			m_keyFeedback = FormulaPrefs.ValidInt ( prefs.GetString ( Resources.GetString ( Resource.String.Prefs_KeyFeedback ), "0" ), FormulaPrefs.KEY_NONE );
 
 			InitializeUI ( );
 
@@ -199,9 +199,9 @@ namespace CalculateIt
 			try
 			{
 				// Keypad Feedback...
-				if	( m_keyFeedback == 1 ) {
+				if	( m_keyFeedback == FormulaPrefs.KEY_CLICK ) {
 					SysAudio.PlaySoundEffect ( SoundEffect.Click, 0.05F );
-				}	else if ( m_keyFeedback == 2 ) {
+				}	else if ( m_keyFeedback == FormulaPrefs.KEY_VIBRATE ) {
 					SysVibrator.Vibrate ( 40 );
 				}
 

@@ -92,7 +92,7 @@ namespace CalculateIt
 			m_Memory = 0.0;
 			m_MemSet = false;
 			// Restore saved string values.
-			m_keyFeedback = FormulaPrefs.ValidInt (prefs.GetString (Resources.GetString (Resource.String.Prefs_KeyFeedback), "0"), 0);
+			m_keyFeedback = FormulaPrefs.ValidInt (prefs.GetString (Resources.GetString (Resource.String.Prefs_KeyFeedback), "0"), FormulaPrefs.KEY_NONE);
 			ClearAll ();
 			UpdateBoxes ();
 		}
@@ -114,7 +114,7 @@ namespace CalculateIt
 			SysVibrator = (Vibrator)GetSystemService (VibratorService);
 			SysAudio = (AudioManager)GetSystemService (AudioService);
 			ISharedPreferences prefs = PreferenceManager.GetDefaultSharedPreferences (this);
-			m_keyFeedback = FormulaPrefs.ValidInt (prefs.GetString (Resources.GetString (Resource.String.Prefs_KeyFeedback), "0"), 0);
+			m_keyFeedback = FormulaPrefs.ValidInt (prefs.GetString (Resources.GetString (Resource.String.Prefs_KeyFeedback), "0"), FormulaPrefs.KEY_NONE);
 			DisplayButtons ();
 		}
 
@@ -299,11 +299,11 @@ namespace CalculateIt
 		{
 			Button clk = sender as Button;
 			string tag = (string)clk.Tag;
-			if(m_keyFeedback == 1)
+			if(m_keyFeedback == FormulaPrefs.KEY_CLICK)
 			{
 				SysAudio.PlaySoundEffect(SoundEffect.Click, 0.05f);
 			}
-			else if(m_keyFeedback == 2)
+			else if(m_keyFeedback == FormulaPrefs.KEY_VIBRATE)
 			{
 				SysVibrator.Vibrate(40);
 			}

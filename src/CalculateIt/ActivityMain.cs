@@ -78,7 +78,7 @@ namespace CalculateIt
             
             SysVibrator = (Vibrator)GetSystemService(Android.Content.Context.VibratorService);
             SysAudio = (AudioManager)GetSystemService(Context.AudioService);
-            m_keyFeedback = FormulaPrefs.ValidInt(preferences.GetString(Resources.GetString(Resource.String.Prefs_KeyFeedback), "0"), 0);
+            m_keyFeedback = FormulaPrefs.ValidInt(preferences.GetString(Resources.GetString(Resource.String.Prefs_KeyFeedback), "0"), FormulaPrefs.KEY_NONE);
 			
             if (!DataBaseHelper.CheckDataBase(this.ApplicationContext))
             {
@@ -95,7 +95,7 @@ namespace CalculateIt
             SysVibrator = (Vibrator)GetSystemService(Android.Content.Context.VibratorService);
             SysAudio = (AudioManager)GetSystemService(Context.AudioService);
             ISharedPreferences preferences = PreferenceManager.GetDefaultSharedPreferences(this);
-            m_keyFeedback = FormulaPrefs.ValidInt(preferences.GetString(Resources.GetString(Resource.String.Prefs_KeyFeedback), "0"), 0);
+            m_keyFeedback = FormulaPrefs.ValidInt(preferences.GetString(Resources.GetString(Resource.String.Prefs_KeyFeedback), "0"), FormulaPrefs.KEY_NONE);
 
             adView = FindViewById(Resource.Id.adView);
             AdMobHelper.LoadAd(adView);
@@ -255,11 +255,11 @@ namespace CalculateIt
                 wordListView.Adapter = null;
             }
 
-            if (m_keyFeedback == 1)
+            if (m_keyFeedback == FormulaPrefs.KEY_CLICK)
             {
                 SysAudio.PlaySoundEffect(SoundEffect.Click, 0.05f);
             }
-            else if (m_keyFeedback == 2)
+            else if (m_keyFeedback == FormulaPrefs.KEY_VIBRATE)
             {
                 SysVibrator.Vibrate(40);
             }
@@ -283,11 +283,11 @@ namespace CalculateIt
                 wordListView.Adapter = null;
             }
 
-            if (m_keyFeedback == 1)
+            if (m_keyFeedback == FormulaPrefs.KEY_CLICK)
             {
                 SysAudio.PlaySoundEffect(SoundEffect.Click, 0.05f);
             }
-            else if (m_keyFeedback == 2)
+            else if (m_keyFeedback == FormulaPrefs.KEY_VIBRATE)
             {
                 SysVibrator.Vibrate(40);
             }
@@ -297,11 +297,11 @@ namespace CalculateIt
         {
             TextView wordRowId = e.View.FindViewById<TextView>(Resource.Id.formulaItemId);
 
-            if (m_keyFeedback == 1)
+            if (m_keyFeedback == FormulaPrefs.KEY_CLICK)
             {
                 SysAudio.PlaySoundEffect(SoundEffect.Click, 0.05f);
             }
-            else if (m_keyFeedback == 2)
+            else if (m_keyFeedback == FormulaPrefs.KEY_VIBRATE)
             {
                 SysVibrator.Vibrate(40);
             }
