@@ -41,7 +41,7 @@ namespace CalculateIt
 		Button			btnCalc;
 		EditText		txtResult;
 		ToggleButton	tabbtnCalculator;
-		ToggleButton	tabbtnFormualas;
+		ToggleButton	tabbtnFormulas;
 
 		View			adView;
 
@@ -119,14 +119,14 @@ namespace CalculateIt
 			{
 				// Tabs
 				tabbtnCalculator						= FindViewById<ToggleButton> ( Resource.Id.tabbtnCalc );
-				tabbtnFormualas							= FindViewById<ToggleButton> ( Resource.Id.tabbtnForm );
+				tabbtnFormulas							= FindViewById<ToggleButton> ( Resource.Id.tabbtnForm );
 				tabbtnCalculator.Checked				= false;
-				tabbtnFormualas.Checked					= true;
+				tabbtnFormulas.Checked					= true;
 
 				tabbtnCalculator.CheckedChange			-= tabbtnCalculator_CheckedChange;
 				tabbtnCalculator.CheckedChange			+= tabbtnCalculator_CheckedChange;
-				tabbtnFormualas.CheckedChange			-= tabbtnFormualas_CheckedChange;
-				tabbtnFormualas.CheckedChange			+= tabbtnFormualas_CheckedChange;
+				tabbtnFormulas.CheckedChange			-= tabbtnFormulas_CheckedChange;
+				tabbtnFormulas.CheckedChange			+= tabbtnFormulas_CheckedChange;
 
 				// Controls
 				btnCalc									= FindViewById <Button> ( Resource.Id.btnCalc );
@@ -177,7 +177,7 @@ namespace CalculateIt
 			}
 		}
 
-		private void tabbtnFormualas_CheckedChange ( object sender, Android.Widget.CompoundButton.CheckedChangeEventArgs e ) { }
+		private void tabbtnFormulas_CheckedChange ( object sender, Android.Widget.CompoundButton.CheckedChangeEventArgs e ) { }
 
 		private void tabbtnCalculator_CheckedChange ( object sender, Android.Widget.CompoundButton.CheckedChangeEventArgs e )
 		{

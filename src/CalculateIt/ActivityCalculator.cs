@@ -37,7 +37,7 @@ namespace CalculateIt
 		private bool m_MemSet;
 		private int m_keyFeedback;
 		ToggleButton tabbtnCalculator;
-		ToggleButton tabbtnFormualas;
+		ToggleButton tabbtnFormulas;
 		EditText txt_Buffer;
 		EditText txt_formula;
 		TextView txt_Memory;
@@ -102,14 +102,14 @@ namespace CalculateIt
 			base.OnResume ();
 			// Main tab buttons
 			tabbtnCalculator = FindViewById<ToggleButton> (Resource.Id.tabbtnCalc); 
-			tabbtnFormualas = FindViewById<ToggleButton> (Resource.Id.tabbtnForm); 
+			tabbtnFormulas = FindViewById<ToggleButton> (Resource.Id.tabbtnForm); 
 			tabbtnCalculator.Checked = true;
-			tabbtnFormualas.Checked = false;
+			tabbtnFormulas.Checked = false;
 
 			tabbtnCalculator.CheckedChange -= tabbtnCalculator_CheckedChange;
 			tabbtnCalculator.CheckedChange += tabbtnCalculator_CheckedChange;
-			tabbtnFormualas.CheckedChange -= tabbtnFormualas_CheckedChange;
-			tabbtnFormualas.CheckedChange += tabbtnFormualas_CheckedChange;
+			tabbtnFormulas.CheckedChange -= tabbtnFormulas_CheckedChange;
+			tabbtnFormulas.CheckedChange += tabbtnFormulas_CheckedChange;
 			// System services.
 			SysVibrator = (Vibrator)GetSystemService (VibratorService);
 			SysAudio = (AudioManager)GetSystemService (AudioService);
@@ -118,7 +118,7 @@ namespace CalculateIt
 			DisplayButtons ();
 		}
 
-		void tabbtnFormualas_CheckedChange (object sender, CompoundButton.CheckedChangeEventArgs e)
+		void tabbtnFormulas_CheckedChange (object sender, CompoundButton.CheckedChangeEventArgs e)
 		{
 			ToggleButton btn = sender as ToggleButton;
 			btn.Checked = true;

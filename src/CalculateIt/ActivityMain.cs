@@ -30,7 +30,7 @@ namespace CalculateIt
         private Vibrator SysVibrator;
         private AudioManager SysAudio;
         
-        private ToggleButton tabbtnCalculator, tabbtnFormualas;
+        private ToggleButton tabbtnCalculator, tabbtnFormulas;
 
         private View adView;
         private int m_keyFeedback;
@@ -118,15 +118,15 @@ namespace CalculateIt
                 IList<IList<IDictionary<string, object>>> catChildData = new JavaList<IList<IDictionary<string, object>>>();
 
                 tabbtnCalculator = FindViewById<ToggleButton>(Resource.Id.tabbtnCalc);
-                tabbtnFormualas = FindViewById<ToggleButton>(Resource.Id.tabbtnForm);
+                tabbtnFormulas = FindViewById<ToggleButton>(Resource.Id.tabbtnForm);
 
                 tabbtnCalculator.Checked = false;
-                tabbtnFormualas.Checked = true;
+                tabbtnFormulas.Checked = true;
 
                 tabbtnCalculator.CheckedChange -= new EventHandler<CompoundButton.CheckedChangeEventArgs>(tabbtnCalculator_CheckedChange);
                 tabbtnCalculator.CheckedChange += new EventHandler<CompoundButton.CheckedChangeEventArgs>(tabbtnCalculator_CheckedChange);
-                tabbtnFormualas.CheckedChange -= new EventHandler<CompoundButton.CheckedChangeEventArgs>(tabbtnFormualas_CheckedChange);
-                tabbtnFormualas.CheckedChange += new EventHandler<CompoundButton.CheckedChangeEventArgs>(tabbtnFormualas_CheckedChange);
+                tabbtnFormulas.CheckedChange -= new EventHandler<CompoundButton.CheckedChangeEventArgs>(tabbtnFormulas_CheckedChange);
+                tabbtnFormulas.CheckedChange += new EventHandler<CompoundButton.CheckedChangeEventArgs>(tabbtnFormulas_CheckedChange);
 
                 if (m_db == null)
                 {
@@ -193,7 +193,7 @@ namespace CalculateIt
             }
         }
 
-        void tabbtnFormualas_CheckedChange(object sender, CompoundButton.CheckedChangeEventArgs e)
+        void tabbtnFormulas_CheckedChange(object sender, CompoundButton.CheckedChangeEventArgs e)
         {
         }
 
