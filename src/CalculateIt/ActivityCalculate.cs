@@ -287,8 +287,7 @@ namespace CalculateIt
 					try {
 						DialogFragment		dlgFragment		= AboutDialog.newInstance ( );
 						dlgFragment.Show ( SupportFragmentManager, "dialog" );
-					} catch ( Exception xcpt ) {
-						string msg	= xcpt.Message;
+					} catch ( Exception ) {
 					}
 					return true;
 				}

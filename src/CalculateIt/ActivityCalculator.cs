@@ -76,9 +76,8 @@ namespace CalculateIt
 					SetContentView (Resource.Layout.Calculator);
 				}
 			}
-			catch(System.Exception e)
+			catch(System.Exception)
 			{
-				string emsg = e.Message;
 			}
 			txt_Buffer = FindViewById<EditText>(Resource.Id.txtBuffer);
 			txt_formula = FindViewById<EditText>(Resource.Id.txtFormula);
@@ -164,9 +163,8 @@ namespace CalculateIt
 					Android.Support.V4.App.DialogFragment newFragment = AboutDialog.newInstance();
 					newFragment.Show(SupportFragmentManager, "dialog");
 				}
-				catch(System.Exception e)
+				catch(System.Exception)
 				{
-					string s = e.Message;
 				}
 				return true;
 

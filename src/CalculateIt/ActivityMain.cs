@@ -70,9 +70,8 @@ namespace CalculateIt
                     SetContentView (Resource.Layout.Main);
                 }
             }
-            catch(Exception ex)
+            catch(Exception)
             {
-                string strErrorMsg = ex.Message;
             }
             prefEdit.Commit();
             
@@ -241,7 +240,6 @@ namespace CalculateIt
 
         void catList_GroupClick (object sender, ExpandableListView.GroupClickEventArgs e)
         {
-            TextView groupName = e.ClickedView.FindViewById<TextView> (Resource.Id.TextPrimaryCat);
             TextView groupId = e.ClickedView.FindViewById<TextView> (Resource.Id.TextPrimaryCatId);
             if (groupId != null)
             {
@@ -269,7 +267,6 @@ namespace CalculateIt
 
         protected void catList_ChildClick(object sender, ExpandableListView.ChildClickEventArgs e)
         {
-            TextView childName = e.ClickedView.FindViewById<TextView>(Resource.Id.TextSecondCat);
             TextView childId = e.ClickedView.FindViewById<TextView>(Resource.Id.TextSecondCatId);
             if (childId != null)
             {
@@ -344,9 +341,8 @@ namespace CalculateIt
                             DialogFragment newFragment = AboutDialog.newInstance();
                             newFragment.Show(this.SupportFragmentManager, "dialog");
                         }
-                        catch (Exception ex)
+                        catch (Exception)
                         {
-                            string strErrorMsg = ex.Message;
                         }
                         return true;
                     }
