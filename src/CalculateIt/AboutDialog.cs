@@ -11,32 +11,29 @@ namespace CalculateIt
 	{
 		public static AboutDialog newInstance()
 		{
-			AboutDialog dlgInstance = new AboutDialog();
-			return dlgInstance;
+			return new AboutDialog();
 		}
 
-		public override void OnCreate(Bundle p0)
+		public override void OnCreate(Bundle savedInstanceState)
 		{
-			base.OnCreate(p0);
+			base.OnCreate(savedInstanceState);
 			SetStyle(StyleNoTitle, Android.Resource.Style.ThemeDialog);
 		}
 
-		public override View OnCreateView(LayoutInflater p0, ViewGroup p1, Bundle p2)
+		public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
 		{
-			View view = p0.Inflate(Resource.Layout.AboutDialog, p1, false);
-			return view;
+			return inflater.Inflate(Resource.Layout.AboutDialog, container, false);
 		}
 
-		public override Dialog OnCreateDialog(Bundle p0)
+		public override Dialog OnCreateDialog(Bundle savedInstanceState)
 		{
-			Dialog dlg = new Dialog(this.Activity);
-			return dlg;
+			return new Dialog(this.Activity);
 		}
 
-		public override void OnViewCreated(View p0, Bundle p1)
+		public override void OnViewCreated(View view, Bundle savedInstanceState)
 		{
-			base.OnViewCreated(p0, p1);
-			Button btnExit = (Button)p0.FindViewById(Resource.Id.btnAboutOk);
+			base.OnViewCreated(view, savedInstanceState);
+			Button btnExit = (Button)view.FindViewById(Resource.Id.btnAboutOk);
 			btnExit.Click += (object o, EventArgs e) =>
 			{ this.Dialog.Dismiss(); };
 		}
