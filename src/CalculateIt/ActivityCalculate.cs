@@ -241,7 +241,7 @@ namespace CalculateIt
 				text.Text					= aRow [ "P_Name" ].ToString ( );
 
 				EditText		editValue	= item.FindViewById ( Resource.Id.ParamItemValue ) as EditText;
-				editValue.Tag				= ( Java.Lang.Object ) aRow [ "P_Id" ].ToString ( );
+				editValue.Tag				= aRow [ "P_Id" ].ToString ( );
 				editValue.TextChanged		+= editValue_TextChanged;
 
 				paramListView.AddView ( item );

@@ -30,7 +30,7 @@ namespace CalculateIt
 
 		public override Java.Lang.Object GetItem ( int position )
 		{
-			return ( Java.Lang.Object ) position;
+			return position;
 		}
 
 		public override long GetItemId ( int position )
