@@ -191,10 +191,10 @@ namespace CalculateIt
 			// Calculate screen size and suitable scaling info for button display.
 			double dTemp;
 			dTemp = Convert.ToDouble(Col1Width);
-			dTemp = Math.Round (dTemp / 5.0, 0) - 0.0;
+			dTemp = Math.Round (dTemp / 5.0, 0);
 			int Cols = Convert.ToInt32 (dTemp);
 			dTemp = Convert.ToDouble (DisplayHeight);
-			int BtnRowHeight = Convert.ToInt32(Math.Max((dTemp-(340))/(8), 50));
+			int BtnRowHeight = Convert.ToInt32(Math.Max((dTemp - 340) / 8, 50));
 			int baseButtonId = 0;
 			int baseRowId = 0;
 
