@@ -94,8 +94,8 @@ namespace CalculateIt
 		{
 			string conStr = "Data Source=" + m_sFormulaDB;
 			
-			string sInsert = "Update XCategory Set C_Name = @name, C_Description = @desc Where C_Id = '{0}'";
-			string sQuery = string.Format(sInsert, catId);
+			string sUpdate = "Update XCategory Set C_Name = @name, C_Description = @desc Where C_Id = '{0}'";
+			string sQuery = string.Format(sUpdate, catId);
 			
 			SqliteConnection conn = new SqliteConnection(conStr);
 			conn.Open();
@@ -229,8 +229,8 @@ namespace CalculateIt
 		{
 			string conStr = "Data Source=" + m_sFormulaDB;
 			
-			string sInsert = "Update Formulas Set F_Name = @name,F_Description = @desc, F_Formula = @formula Where F_Id = '{0}'";
-			string sQuery = string.Format(sInsert, formId);
+			string sUpdate = "Update Formulas Set F_Name = @name,F_Description = @desc, F_Formula = @formula Where F_Id = '{0}'";
+			string sQuery = string.Format(sUpdate, formId);
 			
 			SqliteConnection conn = new SqliteConnection(conStr);
 			conn.Open();
@@ -287,7 +287,7 @@ namespace CalculateIt
 		{
 			string conStr = "Data Source=" + m_sFormulaDB;
 
-			// Get the parameters.
+			// Get the formula.
 			string sQuery = "Select F.F_Id, F_Name, F_Formula, F_Description, F_System From Formulas F Where F_Id = {0}";
 			sQuery = string.Format(sQuery, f_Id);
 			
@@ -305,7 +305,7 @@ namespace CalculateIt
 		{
 			string conStr = "Data Source=" + m_sFormulaDB;
 
-			// Get the parameters.
+			// Get the formulas of the category.
 			string sQuery = "Select F.F_Id, F_Name, F_Formula, F_Description, F_System From XCategory C, FormulaXCategory FC, Formulas F Where C.C_Id = FC.C_Id And FC.F_Id = F.F_Id And FC.C_Id = {0} Order By F_Name";
 			sQuery = string.Format(sQuery, c_Id);
 			
@@ -323,7 +323,7 @@ namespace CalculateIt
 		{
 			string conStr = "Data Source=" + m_sFormulaDB;
 
-			// Get the parameters.
+			// Get the formulas outside the category.
 			string sQuery = "Select F.F_Id, F_Name, F_Formula, F_Description, F_System From Formulas F Where F.F_Id Not In ( Select F_Id From FormulaXCategory FC Where FC.C_Id = {0} ) Order By F_Name";
 			sQuery = string.Format(sQuery, c_Id);
 			
@@ -364,11 +364,11 @@ namespace CalculateIt
 			
 			// Get the highest parameter index; deleting a parameter leaves a gap in the indexes.
 			SqliteCommand cmd = new SqliteCommand("Select ifnull(max(P_Index), 0) From Parameters Where F_Id = " + formId, conn);
-			int paramCount = Convert.ToInt32(cmd.ExecuteScalar());
+			int lastIndex = Convert.ToInt32(cmd.ExecuteScalar());
 			cmd.Dispose();
 			
 			string sInsert = "Insert into Parameters (P_Name, P_Type, P_Description, F_Id, P_Index) Values (@name, @type, @desc, {0}, {1})";
-			string sQuery = string.Format(sInsert, formId, paramCount + 1);
+			string sQuery = string.Format(sInsert, formId, lastIndex + 1);
 			
 			cmd = new SqliteCommand(sQuery, conn);
 			cmd.Parameters.AddWithValue("@name", sName ?? string.Empty);
@@ -391,8 +391,8 @@ namespace CalculateIt
 		{
 			string conStr = "Data Source=" + m_sFormulaDB;
 			
-			string sInsert = "Update Parameters Set P_Name = @name,P_Description = @desc, P_Type = @type Where P_Id = '{0}'";
-			string sQuery = string.Format(sInsert, parmId);
+			string sUpdate = "Update Parameters Set P_Name = @name,P_Description = @desc, P_Type = @type Where P_Id = '{0}'";
+			string sQuery = string.Format(sUpdate, parmId);
 			
 			SqliteConnection conn = new SqliteConnection(conStr);
 			conn.Open();
