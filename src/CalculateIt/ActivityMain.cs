@@ -137,9 +137,9 @@ namespace CalculateIt
                 catView.Sort = "C_Name";
                 catView.RowFilter = "C_ParentId = 0";
 
-                DataTable allCat2 = m_db.GetXCategories();
-                DataView catView2 = new DataView(allCat2);
-                catView2.Sort = "C_Name";
+                DataTable childCats = m_db.GetXCategories();
+                DataView childCatView = new DataView(childCats);
+                childCatView.Sort = "C_Name";
 
                 foreach (DataRowView cRow in catView)
                 {
@@ -148,15 +148,15 @@ namespace CalculateIt
                     item.Add(CAT_ID, cRow["C_Id"].ToString());
                     catGroupData.Add(item);
 
-                    catView2.RowFilter = "C_ParentId = " + cRow["C_Id"].ToString();
+                    childCatView.RowFilter = "C_ParentId = " + cRow["C_Id"].ToString();
 
                     IList<IDictionary<string, object>> catChild = new JavaList<IDictionary<string, object>>();
-                    foreach (DataRowView cRow2 in catView2)
+                    foreach (DataRowView childCatRow in childCatView)
                     {
-                        IDictionary<string, object> item2 = new JavaDictionary<string, object>();
-                        item2.Add(CAT_NAME, cRow2["C_Name"].ToString());
-                        item2.Add(CAT_ID, cRow2["C_Id"].ToString());
-                        catChild.Add(item2);
+                        IDictionary<string, object> childItem = new JavaDictionary<string, object>();
+                        childItem.Add(CAT_NAME, childCatRow["C_Name"].ToString());
+                        childItem.Add(CAT_ID, childCatRow["C_Id"].ToString());
+                        catChild.Add(childItem);
                     }
 
                     catChildData.Add(catChild);

@@ -30,8 +30,8 @@ namespace CalculateIt
 
 		protected void GetHtml ( string sFileName, ref string sData )
 		{
-			Stream			tos			= Assets.Open ( sFileName );
-			StreamReader	reader		= new StreamReader ( tos );
+			Stream			htmlStream	= Assets.Open ( sFileName );
+			StreamReader	reader		= new StreamReader ( htmlStream );
 			sData						= reader.ReadToEnd ( );
 			reader.Close ( );
 		}
